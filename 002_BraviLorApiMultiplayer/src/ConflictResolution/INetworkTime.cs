@@ -1,0 +1,9 @@
+namespace BraviLor.Api.Multiplayer.ConflictResolution;
+
+/// <summary>
+/// Source of the current network time as an unsigned tick value.
+/// </summary>
+internal interface INetworkTime
+{ 
+    uint GetCurrentTime();
+}

@@ -1,0 +1,1 @@
+namespace BraviLor.Api.Multiplayer.ECS.Registry;
