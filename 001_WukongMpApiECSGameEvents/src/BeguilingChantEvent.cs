@@ -1,6 +1,6 @@
 using System;
 using BraviLor.Api.Multiplayer.Mapping.Tags;
-using BraviLor.Wukong.Common.ECS.Values;
+using WukongMp.Coop.Common;
 
 namespace WukongMp.Api.ECS.GameEvents
 {

@@ -1,10 +1,8 @@
 using System;
 using Microsoft.Extensions.Logging;
 using BraviLor.Api.DI;
-using BraviLor.Api.Multiplayer.Mutable;
 using BraviLor.Api.Multiplayer.RPC;
 using BraviLor.Api.Multiplayer.Serialization;
-using BraviLor.Api.Multiplayer.Worlds;
 using BraviLor.Relay.Server.Sdk;
 using BraviLor.Relay.Server.Sdk.Ecs;
 using BraviLor.Relay.Server.Sdk.Ecs.Components;

@@ -1,0 +1,3 @@
+namespace BraviLor.Api.Multiplayer.Client;
+
+public class RelayConnectionOptions;

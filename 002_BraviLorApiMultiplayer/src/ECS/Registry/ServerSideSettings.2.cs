@@ -1,1 +1,0 @@
-namespace BraviLor.Api.Multiplayer.ECS.Registry;

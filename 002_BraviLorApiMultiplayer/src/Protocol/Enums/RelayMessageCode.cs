@@ -1,0 +1,3 @@
+namespace BraviLor.Api.Multiplayer.Protocol.Enums;
+
+public enum RelayMessageCode : ushort { }

@@ -1,0 +1,3 @@
+namespace BraviLor.Api.Multiplayer.Protocol;
+
+public struct ServerEventHeader;

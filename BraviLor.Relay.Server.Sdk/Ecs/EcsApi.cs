@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Friflo.Engine.ECS;
+using Yooni.Native.Container;
+using BraviLor.Api.ECS.Registry;
+using BraviLor.Api.Idents;
+using BraviLor.Api.Multiplayer.Interop;
+using BraviLor.Relay.Server.Sdk.Ecs.Components;
+using BraviLor.Relay.Server.Sdk.Interop;
+
+namespace BraviLor.Relay.Server.Sdk.Ecs;
+
+public delegate void QueryAction<T1>(ref T1 component1);
+
+public delegate void QueryAction<T1, T2>(ref T1 component1, ref T2 component2);
+
+/// <summary>Runs actions in place on the components the native side stores.</summary>
+public unsafe class EcsApi
+{
+    private readonly EcsApiPointers _pointers;
+    private readonly ComponentRegistry _registry;
+
+    public EcsApi(EcsApiPointers pointers, ComponentRegistry registry)
+    {
+        _pointers = pointers;
+        _registry = registry;
+    }
+
+    public void Query<T1>(QueryAction<T1> action) where T1 : struct, IComponent
+    {
+        Query([_registry.GetComponentId<T1>()], (components, row) =>
+            action(ref Row<T1>(components[0], row)));
+    }
+
+    public void Query<T1, T2>(QueryAction<T1, T2> action) where T1 : struct, IComponent where T2 : struct, IComponent
+    {
+        Query([_registry.GetComponentId<T1>(), _registry.GetComponentId<T2>()], (components, row) =>
+            action(ref Row<T1>(components[0], row), ref Row<T2>(components[1], row)));
+    }
+
+    private static ref T Row<T>(ChunkComponent component, int row) =>
+        ref Unsafe.AsRef<T>((void*)(component.Data + row * component.Stride));
+
+    private delegate void RowAction(ChunkComponent* components, int row);
+
+    /// <summary>Asks the native side for every chunk holding the components and visits each row.</summary>
+    private void Query(int[] componentIds, RowAction action)
+    {
+        ChunkCallback callback = (_, components, _, count) =>
+        {
+            for (var row = 0; row < count; row++)
+                action(components, row);
+        };
+        var query = Marshal.GetDelegateForFunctionPointer<QueryDelegate>(_pointers.Query);
+        fixed (int* ids = componentIds)
+            query(ids, componentIds.Length, callback);
+        GC.KeepAlive(callback);
+    }
+}
+
+/// <summary>
+/// Registers archetypes with the native side and writes the defaults of their mod components into
+/// each new entity; the game's own components are set natively.
+/// </summary>
+public class ArchetypeRegistry : IArchetypeRegistry
+{
+    private readonly ArchetypePointers _pointers;
+    private readonly ComponentRegistry _components;
+    private readonly Dictionary<ArchetypeId, List<(int ComponentId, Action<nint> WriteDefault)>> _modDefaults = new();
+
+    public ArchetypeRegistry(ArchetypePointers pointers, ComponentRegistry components, IEnumerable<IArchetypeRegistration> registrations)
+    {
+        _pointers = pointers;
+        _components = components;
+        foreach (var registration in registrations)
+            registration.Register(this);
+    }
+
+    public ArchetypeId RegisterArchetype(ArchetypeBuilder builder)
+    {
+        var ids = builder.Components.Select(c => _components.GetComponentId(c.Type)).ToArray();
+        using var list = new NativeList<int>(ids);
+        var archetype = Marshal.GetDelegateForFunctionPointer<RegisterArchetypeDelegate>(_pointers.RegisterArchetype)(list);
+        _modDefaults[archetype] = builder.Components
+            .Select((c, i) => (ids[i], c))
+            .Where(x => _components.IsModComponent(x.c.Type))
+            .Select(x => (x.Item1, x.c.WriteDefault))
+            .ToList();
+        return archetype;
+    }
+
+    public void RunPostCreateInit(ArchetypeId archetype, int entityId)
+    {
+        if (!_modDefaults.TryGetValue(archetype, out var defaults))
+            return;
+        var getPointer = Marshal.GetDelegateForFunctionPointer<GetComponentPointerDelegate>(_pointers.GetComponentPointer);
+        foreach (var (componentId, writeDefault) in defaults)
+        {
+            var pointer = getPointer(entityId, componentId);
+            if (pointer != 0)
+                writeDefault(pointer);
+        }
+    }
+}
