@@ -241,11 +241,11 @@ public sealed unsafe class NativeServer : IDisposable
     {
         var ids = new Span<int>(componentIds, n).ToArray();
         var chunkCallback = (delegate* unmanaged<nint, Column*, int, int, void>)callback;
+        var columns = stackalloc Column[n];
         foreach (var archetype in _current!._archetypes.ToList())
         {
             if (archetype.Entities.Count == 0 || !ids.All(archetype.Blocks.ContainsKey))
                 continue;
-            var columns = stackalloc Column[n];
             for (var i = 0; i < n; i++)
                 columns[i] = new Column { Data = archetype.Blocks[ids[i]], Stride = _current._components.First(c => c.Id == ids[i]).Size };
             var entityIds = archetype.Entities.ToArray();

@@ -18,14 +18,10 @@ namespace BraviLor.Tests;
 /// <summary>The plugin host as the relay-server stand-in drives it, with the sample mod.</summary>
 public class HostTests : IDisposable
 {
-    private readonly NativeServer _server = new();
+    // Made in each test, not in the constructor: the host's state belongs to the thread that runs it.
     private readonly string _temp = Directory.CreateTempSubdirectory().FullName;
 
-    public void Dispose()
-    {
-        _server.Dispose();
-        Directory.Delete(_temp, true);
-    }
+    public void Dispose() => Directory.Delete(_temp, true);
 
     private sealed class ProbeSystem : ModSystemBase
     {
@@ -49,9 +45,10 @@ public class HostTests : IDisposable
     [Fact]
     public void Both_phases_load_the_sample_mod_from_the_folder_beside_the_plugin_host()
     {
-        var pointers = _server.Start(null);
+        using var server = new NativeServer();
+        var pointers = server.Start(null);
 
-        Assert.NotNull(_server.ComponentId("RegenComponent"));
+        Assert.NotNull(server.ComponentId("RegenComponent"));
         Assert.NotEqual(0, pointers.TickSystems);
         Assert.NotEqual(0, pointers.PostCreateEntityInit);
     }
@@ -59,6 +56,7 @@ public class HostTests : IDisposable
     [Fact]
     public void Packages_without_a_server_folder_and_files_that_are_not_assemblies_are_skipped()
     {
+        using var server = new NativeServer();
         var mods = Path.Combine(_temp, "mods");
         var sample = Path.Combine(AppContext.BaseDirectory, "mods", "sample");
         Directory.CreateDirectory(Path.Combine(mods, "a-client-only"));
@@ -69,17 +67,18 @@ public class HostTests : IDisposable
         Directory.CreateDirectory(Path.Combine(mods, "c-no-manifest"));
         Directory.CreateSymbolicLink(Path.Combine(mods, "d-sample"), sample);
 
-        _server.Start(mods);
+        server.Start(mods);
 
-        Assert.NotNull(_server.ComponentId("RegenComponent"));
+        Assert.NotNull(server.ComponentId("RegenComponent"));
     }
 
     [Fact]
     public void Container_starts_hosted_services_after_the_mods_and_sets_up_rpc_handlers()
     {
-        _server.InitializeAot(null);
+        using var server = new NativeServer();
+        server.InitializeAot(null);
         ModHost.Services.RegisterSingleton<IHostedService, ProbeService>();
-        _server.Initialize();
+        server.Initialize();
         ModHost.Services.RegisterSingleton<ProbeHandlers, ProbeHandlers>();
 
         Assert.True(((ProbeService)ModHost.Services.Resolve<IHostedService>()).SawModSystemsAtStart);
@@ -91,42 +90,45 @@ public class HostTests : IDisposable
     [Fact]
     public void Without_systems_TickSystems_is_zero_and_the_single_query_returns_the_origin()
     {
-        var pointers = _server.Start(_temp);
-        _server.CreateEntities(3);
+        using var server = new NativeServer();
+        var pointers = server.Start(_temp);
+        server.CreateEntities(3);
 
         Assert.Equal(0, pointers.TickSystems);
-        Assert.Equal(Vector3.Zero, _server.SingleQuery());
+        Assert.Equal(Vector3.Zero, server.SingleQuery());
     }
 
     [Fact]
     public void Post_create_init_writes_mod_defaults_and_keeps_the_game_components()
     {
-        _server.Start(null);
-        _server.CreateEntities(2);
+        using var server = new NativeServer();
+        server.Start(null);
+        server.CreateEntities(2);
 
-        foreach (var id in _server.EntityIds)
+        foreach (var id in server.EntityIds)
         {
-            Assert.Equal(5f, _server.Read<float>(id, "RegenComponent"));
-            Assert.Equal(new Vector3(id, 2 * id, 3 * id), _server.Read<TransformComponent>(id, "TransformComponent").Position);
-            Assert.Equal(30 + 20 * id, _server.Read<HpComponent>(id, "HpComponent").Hp);
+            Assert.Equal(5f, server.Read<float>(id, "RegenComponent"));
+            Assert.Equal(new Vector3(id, 2 * id, 3 * id), server.Read<TransformComponent>(id, "TransformComponent").Position);
+            Assert.Equal(30 + 20 * id, server.Read<HpComponent>(id, "HpComponent").Hp);
         }
     }
 
     [Fact]
     public void Tick_raises_hp_up_to_the_maximum_inside_a_write_context_stamped_with_the_network_time()
     {
-        _server.InitializeAot(null);
+        using var server = new NativeServer();
+        server.InitializeAot(null);
         ModHost.Services.RegisterSystem<ProbeSystem>();
-        _server.Initialize();
-        _server.CreateEntities(3);
+        server.Initialize();
+        server.CreateEntities(3);
 
-        _server.Tick(1);
-        Assert.Equal([55f, 75f, 95f], _server.EntityIds.Select(id => _server.Read<HpComponent>(id, "HpComponent").Hp));
-        _server.Tick(2);
-        Assert.Equal([65f, 85f, 100f], _server.EntityIds.Select(id => _server.Read<HpComponent>(id, "HpComponent").Hp));
+        server.Tick(1);
+        Assert.Equal([55f, 75f, 95f], server.EntityIds.Select(id => server.Read<HpComponent>(id, "HpComponent").Hp));
+        server.Tick(2);
+        Assert.Equal([65f, 85f, 100f], server.EntityIds.Select(id => server.Read<HpComponent>(id, "HpComponent").Hp));
 
         var seen = ModHost.Services.Resolve<ProbeSystem>().SeenDuringTick;
-        Assert.Equal(_server.Time, seen?.CurrentTime);
+        Assert.Equal(server.Time, seen?.CurrentTime);
         Assert.True(seen?.AutoMarkApiOnWrite);
         Assert.Null(ComponentWriteContext.Current);
     }
@@ -134,12 +136,13 @@ public class HostTests : IDisposable
     [Fact]
     public void Interop_queries_read_and_write_the_native_components()
     {
-        _server.Start(null);
-        _server.CreateEntities(3);
+        using var server = new NativeServer();
+        server.Start(null);
+        server.CreateEntities(3);
 
-        Assert.Equal(new Vector3(2, 4, 6), _server.SingleQuery());
-        _server.DoubleQuery();
+        Assert.Equal(new Vector3(2, 4, 6), server.SingleQuery());
+        server.DoubleQuery();
         Assert.Equal([new(50, 100, 0), new(70, 100, 0), new Vector3(90, 100, 0)],
-            _server.EntityIds.Select(id => _server.Read<TransformComponent>(id, "TransformComponent").Position));
+            server.EntityIds.Select(id => server.Read<TransformComponent>(id, "TransformComponent").Position));
     }
 }
