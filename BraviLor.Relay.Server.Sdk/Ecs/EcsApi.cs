@@ -20,12 +20,12 @@ public delegate void QueryAction<T1, T2>(ref T1 component1, ref T2 component2);
 /// <summary>Runs actions in place on the components the native side stores.</summary>
 public unsafe class EcsApi
 {
-    private readonly EcsApiPointers _pointers;
+    private readonly QueryDelegate _query;
     private readonly ComponentRegistry _registry;
 
     public EcsApi(EcsApiPointers pointers, ComponentRegistry registry)
     {
-        _pointers = pointers;
+        _query = Marshal.GetDelegateForFunctionPointer<QueryDelegate>(pointers.Query);
         _registry = registry;
     }
 
@@ -54,9 +54,8 @@ public unsafe class EcsApi
             for (var row = 0; row < count; row++)
                 action(components, row);
         };
-        var query = Marshal.GetDelegateForFunctionPointer<QueryDelegate>(_pointers.Query);
         fixed (int* ids = componentIds)
-            query(ids, componentIds.Length, callback);
+            _query(ids, componentIds.Length, callback);
         GC.KeepAlive(callback);
     }
 }
@@ -67,13 +66,15 @@ public unsafe class EcsApi
 /// </summary>
 public class ArchetypeRegistry : IArchetypeRegistry
 {
-    private readonly ArchetypePointers _pointers;
+    private readonly RegisterArchetypeDelegate _registerArchetype;
+    private readonly GetComponentPointerDelegate _getComponentPointer;
     private readonly ComponentRegistry _components;
     private readonly Dictionary<ArchetypeId, List<(int ComponentId, Action<nint> WriteDefault)>> _modDefaults = new();
 
     public ArchetypeRegistry(ArchetypePointers pointers, ComponentRegistry components, IEnumerable<IArchetypeRegistration> registrations)
     {
-        _pointers = pointers;
+        _registerArchetype = Marshal.GetDelegateForFunctionPointer<RegisterArchetypeDelegate>(pointers.RegisterArchetype);
+        _getComponentPointer = Marshal.GetDelegateForFunctionPointer<GetComponentPointerDelegate>(pointers.GetComponentPointer);
         _components = components;
         foreach (var registration in registrations)
             registration.Register(this);
@@ -83,7 +84,7 @@ public class ArchetypeRegistry : IArchetypeRegistry
     {
         var ids = builder.Components.Select(c => _components.GetComponentId(c.Type)).ToArray();
         using var list = new NativeList<int>(ids);
-        var archetype = Marshal.GetDelegateForFunctionPointer<RegisterArchetypeDelegate>(_pointers.RegisterArchetype)(list);
+        var archetype = _registerArchetype(list);
         _modDefaults[archetype] = builder.Components
             .Select((c, i) => (ids[i], c))
             .Where(x => _components.IsModComponent(x.c.Type))
@@ -96,10 +97,9 @@ public class ArchetypeRegistry : IArchetypeRegistry
     {
         if (!_modDefaults.TryGetValue(archetype, out var defaults))
             return;
-        var getPointer = Marshal.GetDelegateForFunctionPointer<GetComponentPointerDelegate>(_pointers.GetComponentPointer);
         foreach (var (componentId, writeDefault) in defaults)
         {
-            var pointer = getPointer(entityId, componentId);
+            var pointer = _getComponentPointer(entityId, componentId);
             if (pointer != 0)
                 writeDefault(pointer);
         }

@@ -26,13 +26,15 @@ public class ModComponentManager
 /// <summary>Registers mod components with the native side and maps component types to native ids.</summary>
 public class ComponentRegistry : IComponentRegistry
 {
-    private readonly AotPointers _pointers;
+    private readonly GetComponentIdByNameDelegate _getComponentIdByName;
+    private readonly RegisterModComponentDelegate _registerModComponent;
     private readonly ModComponentManager _modComponents;
     private readonly ILogger _logger;
 
     public ComponentRegistry(AotPointers pointers, ModComponentManager modComponents, ILogger logger)
     {
-        _pointers = pointers;
+        _getComponentIdByName = Marshal.GetDelegateForFunctionPointer<GetComponentIdByNameDelegate>(pointers.GetComponentIdByName);
+        _registerModComponent = Marshal.GetDelegateForFunctionPointer<RegisterModComponentDelegate>(pointers.RegisterModComponent);
         _modComponents = modComponents;
         _logger = logger;
     }
@@ -42,8 +44,7 @@ public class ComponentRegistry : IComponentRegistry
     {
         if (_modComponents.TryGetId(typeof(T), out _))
             throw new InvalidOperationException($"Component type {typeof(T).FullName} is already registered.");
-        var register = Marshal.GetDelegateForFunctionPointer<RegisterModComponentDelegate>(_pointers.RegisterModComponent);
-        var id = register(new ModComponentRegistration { Size = Unsafe.SizeOf<T>() }, new NativeString256(typeof(T).Name));
+        var id = _registerModComponent(new ModComponentRegistration { Size = Unsafe.SizeOf<T>() }, new NativeString256(typeof(T).Name));
         _modComponents.Add(typeof(T), id);
         _logger.LogInformation("Registered mod component {Component} with native id {Id}", typeof(T).Name, id);
         return this;
@@ -56,8 +57,7 @@ public class ComponentRegistry : IComponentRegistry
     {
         if (_modComponents.TryGetId(componentType, out var id))
             return id;
-        var getId = Marshal.GetDelegateForFunctionPointer<GetComponentIdByNameDelegate>(_pointers.GetComponentIdByName);
-        return getId(new NativeString256(componentType.Name));
+        return _getComponentIdByName(new NativeString256(componentType.Name));
     }
 
     internal bool IsModComponent(Type componentType) => _modComponents.TryGetId(componentType, out _);
