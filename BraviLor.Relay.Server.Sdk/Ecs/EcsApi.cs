@@ -86,9 +86,9 @@ public class ArchetypeRegistry : IArchetypeRegistry
         using var list = new NativeList<int>(ids);
         var archetype = _registerArchetype(list);
         _modDefaults[archetype] = builder.Components
-            .Select((c, i) => (ids[i], c))
-            .Where(x => _components.IsModComponent(x.c.Type))
-            .Select(x => (x.Item1, x.c.WriteDefault))
+            .Select((component, i) => (ComponentId: ids[i], component))
+            .Where(x => _components.IsModComponent(x.component.Type))
+            .Select(x => (x.ComponentId, x.component.WriteDefault))
             .ToList();
         return archetype;
     }

@@ -30,6 +30,8 @@ public class ComponentRegistry : IComponentRegistry
     private readonly RegisterModComponentDelegate _registerModComponent;
     private readonly ModComponentManager _modComponents;
     private readonly ILogger _logger;
+    // The game's component ids do not change, so each is asked of the native side once, not on every query.
+    private readonly Dictionary<Type, int> _gameComponentIds = new();
 
     public ComponentRegistry(AotPointers pointers, ModComponentManager modComponents, ILogger logger)
     {
@@ -55,9 +57,9 @@ public class ComponentRegistry : IComponentRegistry
     /// <summary>The recorded id of a mod component, else the native id of the game's component of that name.</summary>
     public int GetComponentId(Type componentType)
     {
-        if (_modComponents.TryGetId(componentType, out var id))
+        if (_modComponents.TryGetId(componentType, out var id) || _gameComponentIds.TryGetValue(componentType, out id))
             return id;
-        return _getComponentIdByName(new NativeString256(componentType.Name));
+        return _gameComponentIds[componentType] = _getComponentIdByName(new NativeString256(componentType.Name));
     }
 
     internal bool IsModComponent(Type componentType) => _modComponents.TryGetId(componentType, out _);
