@@ -121,10 +121,10 @@ internal class ModLoader(ComponentRegistry componentRegistry, ILogger logger)
                 if (moduleType == null)
                     continue;
                 var mod = (ServerModBase)Activator.CreateInstance(moduleType)!;
-                // Added before InitializeAot, so a mod whose InitializeAot throws is still
-                // initialized later by InitializeMods.
-                _loadedMods.Add((mod, package.ServerDirectory));
                 mod.InitializeAot(_componentRegistry);
+                // Added after InitializeAot, so a mod whose InitializeAot throws is not initialized
+                // later by InitializeMods.
+                _loadedMods.Add((mod, package.ServerDirectory));
                 _logger.LogInformation("Registered components from {Assembly}", assembly.GetName().Name);
             }
             catch (Exception ex)

@@ -6,7 +6,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Hosting;
 using BraviLor.Api.Multiplayer;
+using BraviLor.Api.Multiplayer.ECS.Components;
 using BraviLor.Relay.Server.PluginHost;
+using BraviLor.Relay.Server.Sdk;
+using BraviLor.Relay.Server.Sdk.Ecs.Components;
 using BraviLor.Relay.Server.Sdk.Ecs.Systems;
 using BraviLor.Relay.Server.Sdk.Rpc;
 using BraviLor.Wukong.Common.ECS.Components;
@@ -42,6 +45,16 @@ public class HostTests : IDisposable
 
     private sealed class ProbeHandlers : ServerRpcHandlersBase;
 
+    private struct ProbeComponent : INetworkedComponent;
+
+    /// <summary>The mod in this assembly, found when a copy of it is a package: its InitializeAot throws halfway.</summary>
+    private sealed class HalfRegisteredMod : ServerModBase
+    {
+        public static bool Initialized;
+        public override void InitializeAot(ComponentRegistry registry) => registry.RegisterComponent<ProbeComponent>().RegisterComponent<ProbeComponent>();
+        public override void Initialize(IServerDependencyContainer services, string modDirectory) => Initialized = true;
+    }
+
     [Fact]
     public void Both_phases_load_the_sample_mod_from_the_folder_beside_the_plugin_host()
     {
@@ -54,7 +67,7 @@ public class HostTests : IDisposable
     }
 
     [Fact]
-    public void Packages_without_a_server_folder_and_files_that_are_not_assemblies_are_skipped()
+    public void Packages_without_a_server_folder_files_that_are_not_assemblies_and_mods_that_fail_to_register_are_skipped()
     {
         using var server = new NativeServer();
         var mods = Path.Combine(_temp, "mods");
@@ -66,10 +79,14 @@ public class HostTests : IDisposable
         File.WriteAllText(Path.Combine(mods, "b-broken", "server", "native.dll"), "not an assembly");
         Directory.CreateDirectory(Path.Combine(mods, "c-no-manifest"));
         Directory.CreateSymbolicLink(Path.Combine(mods, "d-sample"), sample);
+        Directory.CreateDirectory(Path.Combine(mods, "e-half-registered", "server"));
+        File.WriteAllText(Path.Combine(mods, "e-half-registered", "manifest.json"), """{"UniqueId": "half"}""");
+        File.Copy(typeof(HostTests).Assembly.Location, Path.Combine(mods, "e-half-registered", "server", "BraviLor.Tests.dll"));
 
         server.Start(mods);
 
         Assert.NotNull(server.ComponentId("RegenComponent"));
+        Assert.False(HalfRegisteredMod.Initialized);
     }
 
     [Fact]
