@@ -36,7 +36,7 @@ internal class DI : DependencyContainerBase, IServerDependencyContainer
         Container.Register<RpcOffsetProvider>();
         Container.Register<ModLoader>();
         Container.Register<IRelaySerializerRegistration, DefaultRelaySerializerRegistration>();
-            Container.Register<IRelaySerializer, RelaySerializer>();
+        Container.Register<IRelaySerializer, RelaySerializer>();
         // Runs for every resolved object; only RPC handler bases get the RPC API and serializer
         // injected after construction.
         Container.RegisterInitializer<object>((obj, s) =>

@@ -56,13 +56,12 @@ public static class ModHost
         _services.Init();
         Logger.LogInformation("Mod host pre-initializing");
 
-        var componentLifecycle = new ModComponentManager();
-        var serverSideSettings = ServerSideSettings.ServerSide();
-        _services.RegisterSingleton(componentLifecycle);
-        _services.RegisterSingleton(serverSideSettings);
+        var modComponentManager = new ModComponentManager();
+        _services.RegisterSingleton(modComponentManager);
+        _services.RegisterSingleton(ServerSideSettings.ServerSide());
         _services.RegisterSingleton(new ComponentRegistry(
             initParams.AotPointers,
-            componentLifecycle,
+            modComponentManager,
             Logger));
         
         // An empty directory from the native side becomes null, which makes the loader fall back
@@ -123,12 +122,10 @@ public static class ModHost
         Logger.LogInformation("Mod host initialized");
 
         // Callbacks are built after mod initialization so systems registered by mods are included.
-        var systemTickRef = RegisterSystemTickCallbacks();
-        var postCreateInitRef = RegisterPostCreateEntityInitCallback();
         return new ModPointers()
         {
-            TickSystems = systemTickRef,
-            PostCreateEntityInit = postCreateInitRef
+            TickSystems = RegisterSystemTickCallbacks(),
+            PostCreateEntityInit = RegisterPostCreateEntityInitCallback()
         };
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -21,11 +22,11 @@ internal class ModLoader(ComponentRegistry componentRegistry, ILogger logger)
 
     private readonly ComponentRegistry _componentRegistry = componentRegistry;
     private readonly ILogger _logger = logger;
-    private readonly System.Collections.Generic.List<(ServerModBase Instance, string ModDirectory)> _loadedMods = new();
+    private readonly List<(ServerModBase Instance, string ModDirectory)> _loadedMods = new();
     
     // Tracks assemblies whose ServerRpcManifest has already been processed by AssignServerRpcOffsets,
     // preventing the same manifest from being assigned an offset more than once.
-    private readonly System.Collections.Generic.HashSet<Assembly> _rpcManifestAssemblies = new();
+    private readonly HashSet<Assembly> _rpcManifestAssemblies = new();
 
     /// <summary>
     /// Scans the plugin directory for compatible mod DLLs and loads them into memory.
@@ -73,7 +74,7 @@ internal class ModLoader(ComponentRegistry componentRegistry, ILogger logger)
         var alc = AssemblyLoadContext.GetLoadContext(typeof(ModLoader).Assembly) ?? AssemblyLoadContext.Default;
 
         // Load all DLL assemblies; defer type-scanning until offsets are assigned
-        var loadedAssemblies = new System.Collections.Generic.List<(Assembly Assembly, ModPackage Package)>();
+        var loadedAssemblies = new List<(Assembly Assembly, ModPackage Package)>();
         foreach (var package in packages)
         {
             if (!package.HasServerSide)
@@ -138,7 +139,7 @@ internal class ModLoader(ComponentRegistry componentRegistry, ILogger logger)
     /// Returns the types that did load when some fail, so a partly broken assembly can still
     /// provide its mod type.
     /// </summary>
-    private System.Collections.Generic.IEnumerable<Type> GetLoadableTypes(Assembly assembly)
+    private IEnumerable<Type> GetLoadableTypes(Assembly assembly)
     {
         try
         {
@@ -180,7 +181,7 @@ internal class ModLoader(ComponentRegistry componentRegistry, ILogger logger)
     private void AssignServerRpcOffsets(RpcOffsetProvider offsetProvider)
     {
         // TotalEventCount is a byte, so each contract set has at most 255 events.
-        var packageNamespaces = new System.Collections.Generic.List<(string PackageNamespace, byte TotalEventCount, PropertyInfo OffsetProp)>();
+        var packageNamespaces = new List<(string PackageNamespace, byte TotalEventCount, PropertyInfo OffsetProp)>();
 
         // Scans every assembly in the domain, not only mod assemblies, so contract sets from the
         // host directory get offsets too.
@@ -242,17 +243,17 @@ internal class ModLoader(ComponentRegistry componentRegistry, ILogger logger)
         }
     }
 
-    /// <summary>Returns the loaded types of <paramref name="a"/>, tolerating reflection-load failures.</summary>
-    private System.Collections.Generic.IEnumerable<Type> SafeGetTypes(Assembly a)
+    /// <summary>Returns the loaded types of <paramref name="assembly"/>, tolerating reflection-load failures.</summary>
+    private IEnumerable<Type> SafeGetTypes(Assembly assembly)
     {
         try
         {
-            return a.GetTypes();
+            return assembly.GetTypes();
         }
         catch (ReflectionTypeLoadException ex)
         {
             _logger.LogWarning("Failed to load some types from assembly {Assembly} while searching for ServerRpcManifest. Loaded types: {LoadedCount}, Failed types: {FailedCount}",
-                a.GetName().Name,
+                assembly.GetName().Name,
                 ex.Types.Count(t => t != null),
                 ex.Types.Length - ex.Types.Count(t => t != null));
             return ex.Types.OfType<Type>();

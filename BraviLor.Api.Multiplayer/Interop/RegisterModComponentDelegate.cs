@@ -1,4 +1,3 @@
-using Friflo.Engine.ECS;
 using Yooni.Native.Container;
 
 namespace BraviLor.Api.Multiplayer.Interop;
